@@ -45,7 +45,7 @@ namespace com.dalrazo.email.Command
 			{
 				// Picks the dated subfolder from the source name, or the base folder when the name
 				// has no date part.
-				targetdir = ConvertFile2FolderName(_file.FullName, _options.ReportDirectory);
+				targetdir = ConvertFile2FolderName(_file.Name, _options.ReportDirectory);
 			}
 			else
 			{
@@ -190,10 +190,14 @@ namespace com.dalrazo.email.Command
 				string[] parts = fileName.Split('_');
 				string str = parts[parts.Length - 2];
 				// Takes the six-digit date from the second-to-last underscore part, e.g. "091309"
-				// gives "09-13-09". A shorter part throws, because only index errors are caught.
+				// gives "09-13-09". A name without that part gives the base folder.
 				return Path.Combine(baseDir, str.Substring(0, 2) + "-" + str.Substring(2, 2) + "-" + str.Substring(4, 2));
 			}
 			catch (IndexOutOfRangeException)
+			{
+				return baseDir;
+			}
+			catch (ArgumentOutOfRangeException)
 			{
 				return baseDir;
 			}

@@ -60,9 +60,8 @@ namespace com.dalrazo.email.Command
 						baseContents = reader.ReadToEnd();
 					}
 					string newContents = f.Reformat(baseContents);
-					// OpenWrite does not truncate, so if the new text is shorter, old bytes remain
-					// after it.
-					StreamWriter writer = new StreamWriter(_file.OpenWrite());
+					// The file is rewritten from the start, dropping its old contents.
+					StreamWriter writer = new StreamWriter(_file.Create());
 					writer.Write(newContents);
 					writer.Close();
 				}

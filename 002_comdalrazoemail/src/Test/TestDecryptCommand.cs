@@ -17,11 +17,11 @@ namespace com.dalrazo.email.Test
             DecryptCommand dc = new DecryptCommand(new FileInfo("test.gpg"), new MemoryStream(), new ConsoleLogger(), new RegistryOptions());
             // The second-to-last underscore part holds the date as six digits, split in pairs:
             // "091309" gives "09-13-09".
-            Assert.AreEqual(@"c:\09-13-09", dc.ConvertFile2FolderName("01000_Transaction_Report_091309_0050.htm", @"c:\"));
-            Assert.AreEqual(@"c:\08-21-06", dc.ConvertFile2FolderName("00001_Statistics_Report_082106_1818.htm", @"c:\"));
-            Assert.AreEqual(@"c:\06-08-06", dc.ConvertFile2FolderName("00003_Transaction_Report_060806_1833.htm.gpg", @"c:\"));
-            Assert.AreEqual(@"c:\09-13-09", dc.ConvertFile2FolderName("01000_Sales_by_Category_Report_091309_0050.htm.gpg", @"c:\"));
-            Assert.AreEqual(@"c:\09-13-09", dc.ConvertFile2FolderName("01000_Statistics_Report_091309_0050.htm.gpg", @"c:\"));
+            Assert.AreEqual(Path.Combine(@"c:\", "09-13-09"), dc.ConvertFile2FolderName("01000_Transaction_Report_091309_0050.htm", @"c:\"));
+            Assert.AreEqual(Path.Combine(@"c:\", "08-21-06"), dc.ConvertFile2FolderName("00001_Statistics_Report_082106_1818.htm", @"c:\"));
+            Assert.AreEqual(Path.Combine(@"c:\", "06-08-06"), dc.ConvertFile2FolderName("00003_Transaction_Report_060806_1833.htm.gpg", @"c:\"));
+            Assert.AreEqual(Path.Combine(@"c:\", "09-13-09"), dc.ConvertFile2FolderName("01000_Sales_by_Category_Report_091309_0050.htm.gpg", @"c:\"));
+            Assert.AreEqual(Path.Combine(@"c:\", "09-13-09"), dc.ConvertFile2FolderName("01000_Statistics_Report_091309_0050.htm.gpg", @"c:\"));
             // A name with no underscore makes the part index negative, so the base folder is
             // returned unchanged.
             Assert.AreEqual(@"c:\", dc.ConvertFile2FolderName("00001aiz.inf.gpg", @"c:\"));
@@ -31,7 +31,7 @@ namespace com.dalrazo.email.Test
         public void TestTxt()
         {
             new DecryptCommand(new FileInfo(@"..\..\TestFiles\00093_Franchise_Report_020810_1802.txt.gpg"), new ConsoleLogger(), new RegistryOptions())
-                { GpgHomeDir=@"..\..\lib" }.Execute();
+                { GpgHomeDir = Path.GetFullPath(@"..\..\lib") }.Execute();
         }
 
         [Test]
@@ -39,7 +39,7 @@ namespace com.dalrazo.email.Test
         {
             // The space before "htm" reproduces an archive whose decrypted name lost its period.
             new DecryptCommand(new FileInfo(@"..\..\TestFiles\00001_Statistics_Report_082106_1818 htm.gpg"), new ConsoleLogger(), new RegistryOptions())
-                 { GpgHomeDir = @"..\..\lib" }.Execute();
+                 { GpgHomeDir = Path.GetFullPath(@"..\..\lib") }.Execute();
         }
 
         [Test]

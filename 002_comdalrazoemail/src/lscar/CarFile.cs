@@ -26,7 +26,7 @@ namespace com.dalrazo.email.lscar
 			while (source.BaseStream.Position < source.BaseStream.Length)
 			{
 				byte[] sig = source.ReadBytes(3);
-				if (sig.Length != 3 && sig[0] != 0xE1 && sig[1] != 0xE1 && sig[2] != 0xE1)
+				if (sig.Length != 3 || sig[0] != 0xE1 || sig[1] != 0xE1 || sig[2] != 0xE1)
 				{
 					throw new ApplicationException("Invalid Signature, Invalid or corrupt CAR file");
 				}

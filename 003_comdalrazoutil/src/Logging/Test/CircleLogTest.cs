@@ -115,7 +115,7 @@ namespace com.dalrazo.util.Logging.Test
             br2.LogInfo("test3");
             br2.LogInfo("test4");
             // ToString starts after the pointer, so output comes out oldest first.
-            Assert.AreEqual("01-01-09 08:00:01: test2\r\n" + "01-01-09 08:00:02: test3\r\n" + "01-01-09 08:00:03: test4\r\n",
+            Assert.AreEqual("01-01-09 08:00:01: test2" + Environment.NewLine + "01-01-09 08:00:02: test3" + Environment.NewLine + "01-01-09 08:00:03: test4" + Environment.NewLine,
                 (br2.ToString()));
         }
 
@@ -130,7 +130,7 @@ namespace com.dalrazo.util.Logging.Test
             // 2. Write LogInfo for this file rest will be automatic
             br2.LogInfo("test1");
             br2.LogInfo("test2");
-            Assert.AreEqual("01-01-09 08:00:00: test1\r\n" + "01-01-09 08:00:01: test2\r\n",
+            Assert.AreEqual("01-01-09 08:00:00: test1" + Environment.NewLine + "01-01-09 08:00:01: test2" + Environment.NewLine,
                 (br2.ToString()));
         }
 
@@ -144,7 +144,7 @@ namespace com.dalrazo.util.Logging.Test
 
             // 2. Write LogInfo for this file rest will be automatic
             br2.LogInfo("test1");
-            Assert.AreEqual("01-01-09 08:00:00: test1\r\n",
+            Assert.AreEqual("01-01-09 08:00:00: test1" + Environment.NewLine,
                 (br2.ToString()));
         }
 
@@ -163,8 +163,8 @@ namespace com.dalrazo.util.Logging.Test
             br2.LogInfo("test3");
             br2.LogInfo("test4");
             Assert.AreEqual(
-                "01-01-09 08:00:00: test1\r\n" + "01-01-09 08:00:01: test2\r\n" + "01-01-09 08:00:02: test3\r\n" +
-                "01-01-09 08:00:03: test4\r\n",
+                "01-01-09 08:00:00: test1" + Environment.NewLine + "01-01-09 08:00:01: test2" + Environment.NewLine + "01-01-09 08:00:02: test3" + Environment.NewLine +
+                "01-01-09 08:00:03: test4" + Environment.NewLine,
                 (br2.ToString()));
         }
 
