@@ -39,5 +39,16 @@ namespace com.dalrazo.email.Test
             // Extracts into the configured report directory read from the registry.
             car.ExtractAll();
         }
+
+        [Test]
+        public void TestInvalidSignature()
+        {
+            // A wrong signature, or a header cut short, is refused.
+            foreach (byte[] bytes in new[] { new byte[] { 0xE1, 0xE1, 0xE0, 1, 0 }, new byte[] { 0xE1, 0xE1 } })
+            {
+                ApplicationException e = Assert.Throws<ApplicationException>(() => new CarFile(new BinaryReader(new MemoryStream(bytes)), new RegistryOptions(), new NullLogger()));
+                StringAssert.StartsWith("Invalid Signature", e.Message);
+            }
+        }
     }
 }

@@ -25,6 +25,19 @@ namespace com.dalrazo.email.Test
             // A name with no underscore makes the part index negative, so the base folder is
             // returned unchanged.
             Assert.AreEqual(@"c:\", dc.ConvertFile2FolderName("00001aiz.inf.gpg", @"c:\"));
+            // So is a name whose date part is too short.
+            Assert.AreEqual(@"c:\", dc.ConvertFile2FolderName("a_b.htm.gpg", @"c:\"));
+        }
+
+        [Test]
+        public void TestNameWithoutDate()
+        {
+            // The folder of the source has an underscore; the name has no date, so the base folder is used.
+            RegistryOptions options = new RegistryOptions();
+            FileInfo car = new DecryptCommand(new FileInfo(@"..\..\TestFiles\CARFAX1505le.car.gpg"), new ConsoleLogger(), options)
+                { GpgHomeDir = Path.GetFullPath(@"..\..\lib") }.Execute();
+            Assert.AreEqual(new FileInfo(Path.Combine(options.ReportDirectory, "CARFAX1505le.car")).FullName, car.FullName);
+            car.Delete();
         }
         
         [Test]

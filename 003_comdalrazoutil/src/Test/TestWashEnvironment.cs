@@ -1,3 +1,4 @@
+using Microsoft.Win32;
 using NUnit.Framework;
 
 namespace com.dalrazo.util.Test
@@ -18,6 +19,31 @@ namespace com.dalrazo.util.Test
         public void TestIsPaypoint()
         {
             Assert.IsTrue(WashEnvironment.IsPaypoint());
+        }
+
+        [Test]
+        public void TestInstalledRoles()
+        {
+            const string SUBKEY = @"Software\VELVOVO\WashSoft";
+            Registry.LocalMachine.DeleteSubKeyTree(SUBKEY, false);
+            Assert.IsFalse(WashEnvironment.IsServer());
+            try
+            {
+                using (RegistryKey key = Registry.LocalMachine.CreateSubKey(SUBKEY))
+                {
+                    Assert.IsFalse(WashEnvironment.IsServer());
+                    key.SetValue("Server Installed", "TRUE");
+                    key.SetValue("Workstation Installed", "true");
+                    Assert.IsTrue(WashEnvironment.IsServer());
+                    Assert.IsFalse(WashEnvironment.IsPaypoint());
+                    key.SetValue("Server Installed", 1);
+                    Assert.IsFalse(WashEnvironment.IsServer());
+                }
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(SUBKEY);
+            }
         }
     }
 }

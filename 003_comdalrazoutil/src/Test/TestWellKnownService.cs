@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using com.dalrazo.util.Clock;
 using com.dalrazo.util.Net;
 using NUnit.Framework;
@@ -21,6 +23,23 @@ namespace com.dalrazo.util.Test
             // A name absent from the input yields null rather than throwing.
             Assert.IsNull(wkss.GetServiceByName("systat", "tcp"), "existing systat/tcp");
             Assert.IsNull(wkss.GetServiceByName("systat", "udp"), "existing systat/udp");
+        }
+
+        [Test]
+        public void TestGetServicePort()
+        {
+            // Environment.SystemDirectory is "" under Mono: the services file is read from the working folder.
+            Directory.CreateDirectory("drivers/etc");
+            File.WriteAllLines("drivers/etc/services", new string[] { "echo                7/tcp", "hub              2638/tcp    # database" });
+            try
+            {
+                Assert.AreEqual(2638, WSock.GetServicePort("hub", "tcp"));
+                Assert.Throws<ApplicationException>(() => WSock.GetServicePort("hub", "udp"));
+            }
+            finally
+            {
+                Directory.Delete("drivers", true);
+            }
         }
 
         [Test]
