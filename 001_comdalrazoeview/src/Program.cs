@@ -69,11 +69,20 @@ namespace com.dalrazo.eview
             // if it's an archive, decompress it
             ViewCommand viewCommand;
             // The archive check runs on the decrypted output, so an archive is unpacked before
-            // viewing and anything else is viewed as decrypted.
-            if (DecompressCommand.IsArchive(decrypted))
-                viewCommand = new ViewCommand((new DecompressCommand(decrypted, log, registry)).Execute(), log);
-            else
-                viewCommand = new ViewCommand(decrypted, log);
+            // viewing and anything else is viewed as decrypted. A failure to unpack is logged and
+            // ends the run, as a decryption failure does.
+            try
+            {
+                if (DecompressCommand.IsArchive(decrypted))
+                    viewCommand = new ViewCommand((new DecompressCommand(decrypted, log, registry)).Execute(), log);
+                else
+                    viewCommand = new ViewCommand(decrypted, log);
+            }
+            catch (Exception e)
+            {
+                log.LogError($"Main Decompress: {e.Message}\n{e.StackTrace}");
+                return;
+            }
 
             try
             {

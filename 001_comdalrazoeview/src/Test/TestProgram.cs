@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using com.dalrazo.email.Option;
+using com.dalrazo.util.Logging;
 using NUnit.Framework;
 
 namespace com.dalrazo.eview.Test
@@ -43,6 +44,19 @@ namespace com.dalrazo.eview.Test
             StringAssert.StartsWith("<?xml", File.ReadAllText(Path.Combine(_reports, "itf_150520101205_1.xml")));
             Assert.IsTrue(File.Exists(Path.Combine(_reports, "itf_150520101205_2.xml")));
             Assert.IsFalse(File.Exists(Path.Combine(_reports, "CARFAX1505le.car")));
+        }
+
+        [Test]
+        public void TestDamagedArchive()
+        {
+            // Damaged.car.gpg holds an archive whose data is cut short: the failure is logged and the archive kept.
+            File.Delete(Path.Combine(_reports, "Damaged.car"));
+            Run(@"..\..\..\002_comdalrazoemail\TestFiles\Damaged.car.gpg");
+            string text;
+            using (CircleLog log = new CircleLog("EView"))
+                text = log.ToString();
+            StringAssert.Contains("Main Decompress: Invalid Data", text.Substring(text.LastIndexOf("Version: ")));
+            Assert.IsTrue(File.Exists(Path.Combine(_reports, "Damaged.car")));
         }
 
         [Test]

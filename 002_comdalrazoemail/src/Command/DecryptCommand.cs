@@ -83,8 +83,8 @@ namespace com.dalrazo.email.Command
 			procStartInf.CreateNoWindow = true;
 			procStartInf.UseShellExecute = false;
 			Process proc = Process.Start(procStartInf);
-			// gpg gets 10 seconds; after that the output path is deleted and an error raised, but
-			// the process is left running.
+			// gpg gets 10 seconds; after that it is stopped, the output path and the temporary copy
+			// are deleted and an error raised.
 			if (proc.WaitForExit(10000))
 			{
 				Close(tempFile);
@@ -95,7 +95,10 @@ namespace com.dalrazo.email.Command
 			}
 			else
 			{
-				Close(target);
+				proc.Kill();
+				proc.WaitForExit();
+				File.Delete(target);
+				Close(tempFile);
 				throw new ApplicationException("GPG timed out");
 			}
 		}
@@ -108,8 +111,8 @@ namespace com.dalrazo.email.Command
 				// was created (version 1.00.000 used to compress the report then encrypt): 
 				_log.LogWarning(String.Format("Target file does not exist after valid decrypt. Attempting to locate {0}.", target));
 				// Some archives produce an output whose periods became spaces, so that name is
-				// tried.
-				string alternate = target.Replace('.', ' ');
+				// tried; the folder keeps its periods.
+				string alternate = Path.Combine(Path.GetDirectoryName(target), Path.GetFileName(target).Replace('.', ' '));
 				if (File.Exists(alternate))
 				{
 					File.Copy(alternate, FixName(alternate));
@@ -146,9 +149,10 @@ namespace com.dalrazo.email.Command
 
 		public string FixName(string alt)
 		{
-			// The last space separates the name from the lost extension.
+			// The last space of the file name separates the name from the lost extension; a space
+			// in a folder name is left.
 			int pos = alt.LastIndexOf(' ');
-			if (pos != -1)
+			if (pos > alt.LastIndexOfAny(new char[] { '\\', '/' }))
 			{
 				string ext = alt.Substring(pos + 1);
 				return System.IO.Path.ChangeExtension(alt.Substring(0, pos), ext);
@@ -189,6 +193,10 @@ namespace com.dalrazo.email.Command
 			{
 				string[] parts = fileName.Split('_');
 				string str = parts[parts.Length - 2];
+				if (!System.Text.RegularExpressions.Regex.IsMatch(str, @"^\d{6}$"))
+				{
+					return baseDir;
+				}
 				// Takes the six-digit date from the second-to-last underscore part, e.g. "091309"
 				// gives "09-13-09". A name without that part gives the base folder.
 				return Path.Combine(baseDir, str.Substring(0, 2) + "-" + str.Substring(2, 2) + "-" + str.Substring(4, 2));

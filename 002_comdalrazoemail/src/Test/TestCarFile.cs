@@ -16,13 +16,15 @@ namespace com.dalrazo.email.Test
         {
             // Paths are relative to the test binary folder, two levels up from the output
             // directory.
-            BinaryReader source = new BinaryReader(File.OpenRead(@"..\..\TestFiles\sample.car"));
-            CarFile car = new CarFile(source, new RegistryOptions(), new ConsoleLogger());
-            // The sample archive holds two entries, and the first is the XML file checked below.
-            Assert.AreEqual(2, car.Files.Count);
+            using (BinaryReader source = new BinaryReader(File.OpenRead(@"..\..\TestFiles\sample.car")))
+            {
+                CarFile car = new CarFile(source, new RegistryOptions(), new ConsoleLogger());
+                // The sample archive holds two entries, and the first is the XML file checked below.
+                Assert.AreEqual(2, car.Files.Count);
 
-            CarFileInfo info = car.Files[0];
-            Assert.AreEqual("itf_284320100506_1.xml", info.Filename);
+                CarFileInfo info = car.Files[0];
+                Assert.AreEqual("itf_284320100506_1.xml", info.Filename);
+            }
         }
 
         [Test]
@@ -30,14 +32,16 @@ namespace com.dalrazo.email.Test
         {
             // Decrypts the encrypted archive first, using the keyring under the test lib folder,
             // then parses the decrypted output.
-            BinaryReader source = new BinaryReader(File.OpenRead((new DecryptCommand(new FileInfo(@"..\..\TestFiles\CARFAX1505le.car.gpg"), new ConsoleLogger(), new RegistryOptions()) { GpgHomeDir = Path.GetFullPath(@"..\..\lib") }).Execute().FullName));
-            CarFile car = new CarFile(source, new RegistryOptions(), new ConsoleLogger());
-            Assert.AreEqual(2, car.Files.Count);
+            using (BinaryReader source = new BinaryReader(File.OpenRead((new DecryptCommand(new FileInfo(@"..\..\TestFiles\CARFAX1505le.car.gpg"), new ConsoleLogger(), new RegistryOptions()) { GpgHomeDir = Path.GetFullPath(@"..\..\lib") }).Execute().FullName)))
+            {
+                CarFile car = new CarFile(source, new RegistryOptions(), new ConsoleLogger());
+                Assert.AreEqual(2, car.Files.Count);
 
-            CarFileInfo info = car.Files[0];
-            Assert.AreEqual("itf_150520101205_1.xml", info.Filename);
-            // Extracts into the configured report directory read from the registry.
-            car.ExtractAll();
+                CarFileInfo info = car.Files[0];
+                Assert.AreEqual("itf_150520101205_1.xml", info.Filename);
+                // Extracts into the configured report directory read from the registry.
+                car.ExtractAll();
+            }
         }
 
         [Test]
@@ -49,6 +53,14 @@ namespace com.dalrazo.email.Test
                 ApplicationException e = Assert.Throws<ApplicationException>(() => new CarFile(new BinaryReader(new MemoryStream(bytes)), new RegistryOptions(), new NullLogger()));
                 StringAssert.StartsWith("Invalid Signature", e.Message);
             }
+        }
+
+        [Test]
+        public void TestTruncatedData()
+        {
+            // The first entry's data is cut short, so extracting it fails.
+            CarFile car = new CarFile(new BinaryReader(new MemoryStream(File.ReadAllBytes(@"..\..\TestFiles\sample.car"), 0, 200)), new RegistryOptions(), new NullLogger());
+            Assert.Throws<ApplicationException>(() => car.ExtractAll());
         }
     }
 }

@@ -25,8 +25,9 @@ namespace com.dalrazo.email.Test
             // A name with no underscore makes the part index negative, so the base folder is
             // returned unchanged.
             Assert.AreEqual(@"c:\", dc.ConvertFile2FolderName("00001aiz.inf.gpg", @"c:\"));
-            // So is a name whose date part is too short.
+            // So is a name whose date part is too short, or not six digits.
             Assert.AreEqual(@"c:\", dc.ConvertFile2FolderName("a_b.htm.gpg", @"c:\"));
+            Assert.AreEqual(@"c:\", dc.ConvertFile2FolderName("Monthly_Summary_final.htm.gpg", @"c:\"));
         }
 
         [Test]
@@ -64,6 +65,8 @@ namespace com.dalrazo.email.Test
             Assert.AreEqual("00001_Transaction_Report_062810_1904.htm", result);
             // A name with no space comes back unchanged.
             Assert.AreEqual("00093_Franchise_Report_020810_1802.txt", dc.FixName("00093_Franchise_Report_020810_1802.txt"));
+            // So does one whose only space is in a folder name.
+            Assert.AreEqual(@"c:\Mail Attachments\06-28-10\report", dc.FixName(@"c:\Mail Attachments\06-28-10\report"));
         }
     }
 

@@ -111,16 +111,17 @@ namespace com.dalrazo.email.lscar
 				_log.LogInfo("Extracting: " + path);
 				using (BinaryWriter target = new BinaryWriter(File.Create(path)))
 				{
-					// Any failure while expanding is swallowed, leaving a partial or empty file
-					// that is still returned in the list.
+					// A failure while expanding is raised as a corrupt archive, so a partial or
+					// empty file is not returned as extracted.
 					try
 					{
 						_source.BaseStream.Seek(info.DataOffset, SeekOrigin.Begin);
 						LZSS compressor = new LZSS(info);
 						compressor.LZSSExpand(_source, target);
 					}
-					catch (Exception)
+					catch (Exception e)
 					{
+						throw new ApplicationException("Invalid Data, Invalid or corrupt CAR file", e);
 					}
 				}
 			}

@@ -25,7 +25,7 @@ namespace com.dalrazo.util.Database
         /// </summary>
         public override DbConnection GetConnection()
         {
-            OdbcConnection result;
+            OdbcConnection result = null;
 
             try
             {
@@ -48,6 +48,7 @@ namespace com.dalrazo.util.Database
             catch (Exception ex)
             {
                 this._log.LogError(string.Format("Exception while attempting to connect & authenticate.\n{0}", ex.ToString()));
+                if (result != null) result.Dispose();
                 throw;
             }
 

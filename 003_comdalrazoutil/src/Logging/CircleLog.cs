@@ -93,8 +93,12 @@ namespace com.dalrazo.util.Logging
             // Reading past the stream end returns fewer bytes, so an unwritten slot comes back as
             // an empty string.
             byte[] buf = new byte[this._recLen];
-            this.positionStream(recordNumber);
-            int bytesRead = this._fileStream.Read(buf, 0, this._recLen);
+            int bytesRead;
+            lock (_lock)
+            {
+                this.positionStream(recordNumber);
+                bytesRead = this._fileStream.Read(buf, 0, this._recLen);
+            }
             //since data is already UTF-8  encoded put it back that way
             //bytesRead is length of buffer read
             return Encoding.UTF8.GetString(buf, 0, bytesRead);
@@ -176,17 +180,20 @@ namespace com.dalrazo.util.Logging
         /// </summary>
         public void LogString(string message)
         {
-            int currentRecord = readCurrentRecordPointer();
-            // Wraps after maxRecords back to slot 1, because slot 0 is the pointer.
-            if (++currentRecord > this._maxRec)
+            lock (_lock)
             {
-                currentRecord = 1;
+                int currentRecord = readCurrentRecordPointer();
+                // Wraps after maxRecords back to slot 1, because slot 0 is the pointer.
+                if (++currentRecord > this._maxRec)
+                {
+                    currentRecord = 1;
+                }
+                // The pointer is updated before the message is written, so a crash between the two
+                // steps leaves a stale slot marked as current.
+                this.writeRecord(0, Convert.ToString(currentRecord));
+                this.writeRecord(currentRecord,
+                                 this.getTimeStamp() + message);
             }
-            // The pointer is updated before the message is written, so a crash between the two
-            // steps leaves a stale slot marked as current.
-            this.writeRecord(0, Convert.ToString(currentRecord));
-            this.writeRecord(currentRecord,
-                             this.getTimeStamp() + message);
         }
 
         private int readCurrentRecordPointer()
@@ -234,8 +241,7 @@ namespace com.dalrazo.util.Logging
         }
 
         /// <summary>
-        /// The lock covers single record writes only; the read-then-write in LogString is not
-        /// atomic.
+        /// The lock covers each record read and write, and the whole read-then-write in LogString.
         /// </summary>
         private object _lock = new object();
     }

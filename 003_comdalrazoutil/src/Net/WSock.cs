@@ -19,7 +19,7 @@ namespace com.dalrazo.util.Net
         /// use of the type.
         /// </summary>
         private static WSock sm_WSock = new WSock();
-        private static int  sm_ciInitializeCounter = 0;
+        private static int  sm_ciInitializeCounter;
 
         //typedef struct WSAData {
         private struct WSADATA
@@ -100,8 +100,9 @@ namespace com.dalrazo.util.Net
             WSADATA wsadata=new WSADATA();
             // Requests version 1.1; MAKEWORD(1, 1) gives 0x0101.
             int iError = WSAStartup(WSock.MAKEWORD(1, 1), ref wsadata);
+            // WSAStartup returns its error code itself.
             if (0 != iError)
-                Marshal.ThrowExceptionForHR(WSAGetLastError());
+                throw new System.ComponentModel.Win32Exception(iError);
         }
 
         static void Shutdown()

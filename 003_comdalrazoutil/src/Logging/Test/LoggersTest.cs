@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using com.dalrazo.util.Test;
 using NUnit.Framework;
 
@@ -37,6 +38,16 @@ namespace com.dalrazo.util.Logging.Test
             {
                 second.LogError("two");
                 StringAssert.IsMatch("^[-0-9 :]+: one\n[-0-9 :]+: two\n$", second.ToString());
+            }
+            // Two threads logging at once lose no message.
+            using (CircleLog ring = new CircleLog(new MemoryStream(), 40, 1000))
+            {
+                ThreadStart logSome = () => { for (int i = 0; i < 200; i++) ring.LogInfo("x"); };
+                Thread other = new Thread(logSome);
+                other.Start();
+                logSome();
+                other.Join();
+                Assert.AreEqual(400, ring.ToString().Split('\n').Length - 1);
             }
         }
 
