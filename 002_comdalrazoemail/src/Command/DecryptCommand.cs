@@ -205,10 +205,6 @@ namespace com.dalrazo.email.Command
 			{
 				return baseDir;
 			}
-			catch (ArgumentOutOfRangeException)
-			{
-				return baseDir;
-			}
 		}
 	}
 }
