@@ -24,13 +24,13 @@ namespace com.dalrazo.eview.Test
         [Test]
         public void TestOpenReport()
         {
-            Run(@"..\..\..\002_comdalrazoemail\TestFiles\00001_Transaction_Report_062810_1904.htm.gpg");
+            Run(@"..\..\..\com.dalrazo.email\TestFiles\00001_Transaction_Report_062810_1904.htm.gpg");
             string html = File.ReadAllText(Path.Combine(_reports, @"06-28-10\00001_Transaction_Report_062810_1904.htm"));
             // The logo now points at the program folder.
             StringAssert.Contains(String.Format("file://{0}/VELVOVOLogo.jpg", AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/')), html);
 
             // A name whose period became a space gets its extension back.
-            Run(@"..\..\..\002_comdalrazoemail\TestFiles\00001_Statistics_Report_082106_1818 htm.gpg");
+            Run(@"..\..\..\com.dalrazo.email\TestFiles\00001_Statistics_Report_082106_1818 htm.gpg");
             Assert.IsTrue(File.Exists(Path.Combine(_reports, @"08-21-06\00001_Statistics_Report_082106_1818.htm")));
         }
 
@@ -39,7 +39,7 @@ namespace com.dalrazo.eview.Test
         {
             foreach (string name in new[] { "itf_150520101205_1.xml", "itf_150520101205_2.xml" })
                 File.Delete(Path.Combine(_reports, name));
-            Run(@"..\..\..\002_comdalrazoemail\TestFiles\CARFAX1505le.car.gpg");
+            Run(@"..\..\..\com.dalrazo.email\TestFiles\CARFAX1505le.car.gpg");
             // Every entry is expanded into the report folder, and the decrypted archive deleted.
             StringAssert.StartsWith("<?xml", File.ReadAllText(Path.Combine(_reports, "itf_150520101205_1.xml")));
             Assert.IsTrue(File.Exists(Path.Combine(_reports, "itf_150520101205_2.xml")));
@@ -51,7 +51,7 @@ namespace com.dalrazo.eview.Test
         {
             // Damaged.car.gpg holds an archive whose data is cut short: the failure is logged and the archive kept.
             File.Delete(Path.Combine(_reports, "Damaged.car"));
-            Run(@"..\..\..\002_comdalrazoemail\TestFiles\Damaged.car.gpg");
+            Run(@"..\..\..\com.dalrazo.email\TestFiles\Damaged.car.gpg");
             string text;
             using (CircleLog log = new CircleLog("EView"))
                 text = log.ToString();
