@@ -58,8 +58,8 @@ namespace com.dalrazo.email.lscar
 			// Writing starts at window position 1, matching the encoder.
 			int currentPos = 1;			/* current position in window	*/
 			byte c;						/* byte being read/written		*/
-			byte pgLenHi;				/* temp byte                    */
-			int pgLenLo;				/* temp pointer for expansion	*/
+			byte matchLength;			/* length of a copied match		*/
+			int matchPosition;			/* window position of the match	*/
 
 			int count = 0;				/* Size of augmented text		*/
 
@@ -76,19 +76,19 @@ namespace com.dalrazo.email.lscar
 				}
 				else
 				{ /* bit was 0    */
-					pgLenHi = source.ReadByte();
-					pgLenLo = source.ReadByte();
+					matchLength = source.ReadByte();
+					matchPosition = source.ReadByte();
 					// The low 4 bits of the first byte are the high bits of the 12-bit window
 					// position.
-					pgLenLo |= ((pgLenHi & 0x0f) << 8);
-					pgLenHi >>= 4;
+					matchPosition |= ((matchLength & 0x0f) << 8);
+					matchLength >>= 4;
 					// Stored length plus break-even; the loop copies one more, so a stored 0
 					// copies 2 bytes.
-					pgLenHi += 1;
-					count += pgLenHi + 1;
-					for (i = 0; i <= pgLenHi; i++)
+					matchLength += BREAK_EVEN;
+					count += matchLength + 1;
+					for (i = 0; i <= matchLength; i++)
 					{
-						c = window[MOD_WINDOW(pgLenLo + i)];
+						c = window[MOD_WINDOW(matchPosition + i)];
 						target.Write(c);
 						window[currentPos] = c;
 						currentPos = MOD_WINDOW(currentPos + 1);
