@@ -75,7 +75,7 @@ namespace com.dalrazo.email.lscar
 				Year = source.ReadByte();
 
 				// Year is stored as an offset from 1900 and month is zero-based, e.g. year byte
-				// 110 and month byte 4 give May 2110-1900... that is, 2010-05.
+				// 110 and month byte 4 give May 2010.
 				DateTime modified = new DateTime(Year + 1900, Month + 1, Day, Hour, Minute, Second);
 
 				ushort flags = source.ReadUInt16();
