@@ -56,8 +56,8 @@ namespace com.dalrazo.eview
             // showlog option is not acted on.
             try
             {
-                sourceFile = (new FileInfo(extra[0]));
-                decrypted = (new DecryptCommand(sourceFile, log, registry)).Execute();
+                sourceFile = new FileInfo(extra[0]);
+                decrypted = new DecryptCommand(sourceFile, log, registry).Execute();
             }
             catch (Exception e)
             {
@@ -74,7 +74,7 @@ namespace com.dalrazo.eview
             try
             {
                 if (DecompressCommand.IsArchive(decrypted))
-                    viewCommand = new ViewCommand((new DecompressCommand(decrypted, log, registry)).Execute(), log);
+                    viewCommand = new ViewCommand(new DecompressCommand(decrypted, log, registry).Execute(), log);
                 else
                     viewCommand = new ViewCommand(decrypted, log);
             }

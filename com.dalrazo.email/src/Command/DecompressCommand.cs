@@ -54,7 +54,7 @@ namespace com.dalrazo.email.Command
 
 		public static bool IsArchive(FileInfo file)
 		{
-			return System.IO.Path.GetExtension(file.FullName) == ".car";
+			return Path.GetExtension(file.FullName) == ".car";
 		}
 	}
 }

@@ -36,7 +36,7 @@ namespace com.dalrazo.email.Command
 
 		public FileInfo Execute()
 		{
-			string tempFile = System.IO.Path.GetTempFileName();
+			string tempFile = Path.GetTempFileName();
 			// gpg reads a temporary copy, not the source stream.
 			CopyStream(_source, File.OpenWrite(tempFile));
 
@@ -62,7 +62,7 @@ namespace com.dalrazo.email.Command
 			_log.LogInfo(String.Format("GPG Target: \"{0}\"", target));
 
 			// Falls back to the assembly folder, which must contain gpg.exe and its keyring.
-			if (!System.IO.Directory.Exists(GpgHomeDir))
+			if (!Directory.Exists(GpgHomeDir))
 			{
 				GpgHomeDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 			}
@@ -155,7 +155,7 @@ namespace com.dalrazo.email.Command
 			if (pos > alt.LastIndexOfAny(new char[] { '\\', '/' }))
 			{
 				string ext = alt.Substring(pos + 1);
-				return System.IO.Path.ChangeExtension(alt.Substring(0, pos), ext);
+				return Path.ChangeExtension(alt.Substring(0, pos), ext);
 			}
 			return alt;
 		}

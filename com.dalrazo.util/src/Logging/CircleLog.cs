@@ -108,7 +108,6 @@ namespace com.dalrazo.util.Logging
         {
             // The offset is a byte offset, so every record must be exactly recLen bytes.
             this._fileStream.Seek(recordNumber * this._recLen, SeekOrigin.Begin);
-            return;
         }
 
         private void writeRecord(int recordNumber, string contents)
@@ -127,7 +126,7 @@ namespace com.dalrazo.util.Logging
                 }
                 else
                 {
-                    truncatedStr = contents.PadRight(maxDataLen, Convert.ToChar(" "));
+                    truncatedStr = contents.PadRight(maxDataLen, ' ');
                 }
 
                 this.positionStream(recordNumber);

@@ -22,7 +22,7 @@ namespace com.dalrazo.util.Logging
                         // An empty log name registers the source under the Application log.
                         EventLog.CreateEventSource(sourceName, "");
                     }
-                    catch (System.Exception)
+                    catch (Exception)
                     {
                         // skip
                     }

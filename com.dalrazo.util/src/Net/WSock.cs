@@ -117,7 +117,7 @@ namespace com.dalrazo.util.Net
         static public int GetServicePort(string name, string protocol)
         {
             WellKnownServices knowns = new WellKnownServices();
-            com.dalrazo.util.Net.Service  match = knowns.GetServiceByName(name, protocol);
+            Service match = knowns.GetServiceByName(name, protocol);
             if (match != null)
             {
                 return match.Port;
