@@ -19,13 +19,13 @@ namespace com.dalrazo.util.Logging.Test
             MemoryStream ms = new MemoryStream();
             MockSystemClock clock = new MockSystemClock(new DateTime(2009, 1, 1, 8, 0, 0));
             // Three slots of 30 bytes; four writes force one wrap.
-            CircleLog br = new CircleLog(ms, 30, 3, clock);
+            CircleLog log = new CircleLog(ms, 30, 3, clock);
 
             // 2. Write  LogInfo Messages
-            br.LogInfo("test1");
-            br.LogInfo("test2");
-            br.LogInfo("test3");
-            br.LogInfo("test4");
+            log.LogInfo("test1");
+            log.LogInfo("test2");
+            log.LogInfo("test3");
+            log.LogInfo("test4");
 
             // 3.Copy From memory Buffer (MemoryStream) to byte[] And 
             //   then Encoded to a UTF8 String.
@@ -44,11 +44,11 @@ namespace com.dalrazo.util.Logging.Test
             MemoryStream ms = new MemoryStream();
             MockSystemClock clock = new MockSystemClock(new DateTime(2009, 1, 1, 8, 0, 0));
             // 25-byte records leave 23 chars of data: 19 for the timestamp and 4 for the message.
-            CircleLog br = new CircleLog(ms, 25, 10, clock);
+            CircleLog log = new CircleLog(ms, 25, 10, clock);
 
             // 2. Write  LogInfo Messages
             //   - Testing for truncation
-            br.LogInfo("12345678901234567890"); //20 characters
+            log.LogInfo("12345678901234567890"); //20 characters
 
             // 3.Copy From memory Buffer (MemoryStream) to byte[] And 
             //   then Encoded to a UTF8 String.
@@ -57,7 +57,7 @@ namespace com.dalrazo.util.Logging.Test
             // 4. Conduct Test to see if everything is Ok.
             Assert.AreEqual("1                      \r\n" +
                             "01-01-09 08:00:00: 1234\r\n",
-                (sBuffStr));
+                sBuffStr);
         }
 
         [Test]
@@ -66,11 +66,11 @@ namespace com.dalrazo.util.Logging.Test
             // 1. Create Circular Log File
             MemoryStream ms = new MemoryStream();
             MockSystemClock clock = new MockSystemClock(new DateTime(2009, 1, 1, 8, 0, 0));
-            CircleLog br = new CircleLog(ms, 50, 10, clock);
+            CircleLog log = new CircleLog(ms, 50, 10, clock);
 
             // Each kanji is 3 UTF-8 bytes, so the padded chars encode to more than 50 bytes and
             // the trailing CRLF is cut.
-            br.LogInfo("start " + "日本語漢字" + " end");
+            log.LogInfo("start " + "日本語漢字" + " end");
 
             // 3.Copy From memory Buffer (MemoryStream) to byte[] And 
             //   then Encoded to a UTF8 String.
@@ -79,7 +79,7 @@ namespace com.dalrazo.util.Logging.Test
             // 4. Conduct Test to see if everything is Ok.
             Assert.AreEqual("1                                               \r\n" +
                             "01-01-09 08:00:00: start 日本語漢字 end      ",
-                (sBuffStr));
+                sBuffStr);
         }
 
         [Test]
@@ -91,11 +91,11 @@ namespace com.dalrazo.util.Logging.Test
             // Measures wall time only; nothing is asserted.
             DateTime start = DateTime.Now;
 
-            CircleLog br = new CircleLog(ms, 50, 10, clock);
+            CircleLog log = new CircleLog(ms, 50, 10, clock);
 
             for (int i = 0; i < 10000; i++)
             {
-                br.LogInfo("some random log info");
+                log.LogInfo("some random log info");
             }
 
             Console.WriteLine("elapsed time: {0}", DateTime.Now - start);
@@ -105,83 +105,83 @@ namespace com.dalrazo.util.Logging.Test
         public void TestToStringWrap()
         {
             // 1. Create Circular Log File
-            MemoryStream ms1 = new MemoryStream();
+            MemoryStream ms = new MemoryStream();
             MockSystemClock clock = new MockSystemClock(new DateTime(2009, 1, 1, 8, 0, 0));
-            CircleLog br2 = new CircleLog(ms1, 30, 3, clock);
+            CircleLog log = new CircleLog(ms, 30, 3, clock);
 
             // 2. Write LogInfo for this file rest will be automatic
-            br2.LogInfo("test1");
-            br2.LogInfo("test2");
-            br2.LogInfo("test3");
-            br2.LogInfo("test4");
+            log.LogInfo("test1");
+            log.LogInfo("test2");
+            log.LogInfo("test3");
+            log.LogInfo("test4");
             // ToString starts after the pointer, so output comes out oldest first.
             Assert.AreEqual("01-01-09 08:00:01: test2" + Environment.NewLine + "01-01-09 08:00:02: test3" + Environment.NewLine + "01-01-09 08:00:03: test4" + Environment.NewLine,
-                (br2.ToString()));
+                log.ToString());
         }
 
         [Test]
         public void TestToStringShort2()
         {
             // 1. Create Circular Log File
-            MemoryStream ms2 = new MemoryStream();
+            MemoryStream ms = new MemoryStream();
             MockSystemClock clock = new MockSystemClock(new DateTime(2009, 1, 1, 8, 0, 0));
-            CircleLog br2 = new CircleLog(ms2, 30, 10, clock);
+            CircleLog log = new CircleLog(ms, 30, 10, clock);
 
             // 2. Write LogInfo for this file rest will be automatic
-            br2.LogInfo("test1");
-            br2.LogInfo("test2");
+            log.LogInfo("test1");
+            log.LogInfo("test2");
             Assert.AreEqual("01-01-09 08:00:00: test1" + Environment.NewLine + "01-01-09 08:00:01: test2" + Environment.NewLine,
-                (br2.ToString()));
+                log.ToString());
         }
 
         [Test]
         public void TestToStringShort1()
         {
             // 1. Create Circular Log File
-            MemoryStream ms2 = new MemoryStream();
+            MemoryStream ms = new MemoryStream();
             MockSystemClock clock = new MockSystemClock(new DateTime(2009, 1, 1, 8, 0, 0));
-            CircleLog br2 = new CircleLog(ms2, 30, 10, clock);
+            CircleLog log = new CircleLog(ms, 30, 10, clock);
 
             // 2. Write LogInfo for this file rest will be automatic
-            br2.LogInfo("test1");
+            log.LogInfo("test1");
             Assert.AreEqual("01-01-09 08:00:00: test1" + Environment.NewLine,
-                (br2.ToString()));
+                log.ToString());
         }
 
         [Test]
         public void TestToStringExact()
         {
             // 1. Create Circular Log File
-            MemoryStream ms1 = new MemoryStream();
+            MemoryStream ms = new MemoryStream();
             MockSystemClock clock = new MockSystemClock(new DateTime(2009, 1, 1, 8, 0, 0));
             // Exactly filling the slots never wraps, so the order is unchanged.
-            CircleLog br2 = new CircleLog(ms1, 30, 4, clock);
+            CircleLog log = new CircleLog(ms, 30, 4, clock);
 
             // 2. Write LogInfo for this file rest will be automatic
-            br2.LogInfo("test1");
-            br2.LogInfo("test2");
-            br2.LogInfo("test3");
-            br2.LogInfo("test4");
+            log.LogInfo("test1");
+            log.LogInfo("test2");
+            log.LogInfo("test3");
+            log.LogInfo("test4");
             Assert.AreEqual(
                 "01-01-09 08:00:00: test1" + Environment.NewLine + "01-01-09 08:00:01: test2" + Environment.NewLine + "01-01-09 08:00:02: test3" + Environment.NewLine +
                 "01-01-09 08:00:03: test4" + Environment.NewLine,
-                (br2.ToString()));
+                log.ToString());
         }
 
         [Test]
         public void TestToStringEmpty()
         {
             // 1. Create Circular Log File
-            MemoryStream ms1 = new MemoryStream();
+            MemoryStream ms = new MemoryStream();
             MockSystemClock clock = new MockSystemClock(new DateTime(2009, 1, 1, 8, 0, 0));
-            CircleLog br2 = new CircleLog(ms1, 30, 10, clock);
+            CircleLog log = new CircleLog(ms, 30, 10, clock);
 
             // An empty stream makes every slot read empty, giving an empty string.
-            Assert.AreEqual("", (br2.ToString()));
+            Assert.AreEqual("", log.ToString());
         }
 
         /// <summary>
-        /// This fubnction only served the purpose of converting the memory 
+        /// This function only served the purpose of converting the memory 
         /// buffer that was actually in character format to become encoded to UTF8.
         /// </summary>
         /// <param name="m">Memory Stream</param>
